@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.SocialPlatforms.GameCenter;
+
+
+namespace TalroDor.MathGame
+{
+    public class MenuGameOver : MonoBehaviour
+    {
+        public Text level;
+        public Text score;
+        public Text bestScore;
+        public GameObject newBestScoreLabel;
+
+
+        /// <summary>
+        /// Runs each time the panel is enabled, so it reads the values ScoreManager saved at game
+        /// over.
+        /// </summary>
+        void OnEnable()//on game over
+        {
+            level.text = ScoreManager.GetLastLevel().ToString();
+            score.text = ScoreManager.GetLastScore().ToString();
+            bestScore.text = ScoreManager.GetBestScore().ToString();
+
+
+            // The returned flag only toggles the new-best label; no continue option is offered
+            // here.
+            bool continueIsAvailable = ScoreManager.GetLastScoreIsBest();
+            if (continueIsAvailable)
+            {
+                newBestScoreLabel.SetActive(true);
+            }
+            else
+            {
+                newBestScoreLabel.SetActive(false);
+            }
+        }
+    }
+}
