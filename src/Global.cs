@@ -24,6 +24,7 @@ public class Global : MonoBehaviour
 
     /// <Game Constant>    
     public static int BUBBLE_CNT = 6;
+    public static int MAX_CNT_IN_LINE = 10;
     public static int FORCE = 50000;
     public static float FIX_BUBBLE_COLLIDER_SIZE = 23.5f;
     public static float SHOOTING_BUBBLE_COLLIDER_SIZE = 10;

@@ -1,0 +1,12 @@
+/// <summary>
+/// What a bubble is doing: placed in the grid, waiting as the next or current shot, or flying.
+/// </summary>
+public enum BubbleMode
+{
+	No,
+	NORMAL,
+	START,
+	NEXT,
+	CURRENT,
+	SHOOTING
+}
