@@ -50,7 +50,14 @@ public class Bubble : MonoBehaviour
 			return -1;
 		}
 
-		return 0;
+		int color;
+		do
+		{
+			color = Random.Range(0, Global.BUBBLE_CNT);
+		}
+		while (!CheckVaildColor(color));
+
+		return color;
 	}
 
 	public static int BubbleColorCnt()

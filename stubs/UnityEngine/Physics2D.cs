@@ -50,29 +50,39 @@ namespace UnityEngine
 
 		static bool Live(Component c) { return c != null && !c.pendingDestroy && c.gameObject.activeInHierarchy; }
 
+		// Continuous detection: the move is cut into steps of about one unit, so the first collider
+		// on the way is the first one touched.
 		internal static void Step(float dt)
 		{
 			List<Collider2D> colliders = Player.Components().OfType<Collider2D>().Where(c => c.enabled).ToList();
 			foreach (Rigidbody2D body in Player.Components().OfType<Rigidbody2D>().ToList())
 			{
-				if (!Live(body)) continue;
-				body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);
-				foreach (Collider2D mine in colliders.Where(c => c.gameObject == body.gameObject))
+				int steps = System.Math.Max(1, (int)System.Math.Ceiling(((Vector3)body.velocity).magnitude * dt));
+				for (int i = 0; i < steps && Live(body); i++)
 				{
-					foreach (Collider2D other in colliders.Where(c => c.gameObject != body.gameObject))
-					{
-						if (!Live(mine) || !Live(other) || !Live(body)) continue;
-						bool touches = Touches(mine, other, out Vector2 normal);
-						if (!touches) touching.Remove((mine, other));
-						else if (touching.Add((mine, other)))
-						{
-							Send(mine.gameObject, other, normal);
-							Send(other.gameObject, mine, normal * -1);
-						}
-					}
+					body.transform.position = body.transform.position + (Vector3)(body.velocity * (dt / steps));
+					Contacts(body, colliders);
 				}
 			}
 			touching.RemoveWhere(p => p.Item1 == null || p.Item2 == null);
+		}
+
+		static void Contacts(Rigidbody2D body, List<Collider2D> colliders)
+		{
+			foreach (Collider2D mine in colliders.Where(c => c.gameObject == body.gameObject))
+			{
+				foreach (Collider2D other in colliders.Where(c => c.gameObject != body.gameObject))
+				{
+					if (!Live(mine) || !Live(other) || !Live(body)) continue;
+					bool touches = Touches(mine, other, out Vector2 normal);
+					if (!touches) touching.Remove((mine, other));
+					else if (touching.Add((mine, other)))
+					{
+						Send(mine.gameObject, other, normal);
+						Send(other.gameObject, mine, normal * -1);
+					}
+				}
+			}
 		}
 
 		static void Send(GameObject to, Collider2D other, Vector2 normal)
