@@ -9,17 +9,28 @@ public sealed class Board
 	static readonly Vector2 Shooter = new Vector2(0, -400);
 
 	public readonly List<(string Sprite, Vector2 At)> Bubbles;
-	public readonly string Current;
+	public readonly string Current, Next;
 
 	public Board(Screen screen, bool shotYet)
 	{
 		var all = screen.Images("bubble").Select(b => (b.Sprite, At: new Vector2(b.X, b.Y))).ToList();
 		// The next bubble waits under the current one; the one made first is the current one
 		// once a shot has been made, and the one made last before that.
-		var waiting = all.Where(b => b.At == Shooter).ToList();
-		Current = shotYet ? waiting[0].Sprite : waiting[1].Sprite;
+		var waiting = all.Where(b => b.At == Shooter).Select(b => b.Sprite).ToList();
+		(Current, Next) = shotYet ? (waiting[0], waiting[1]) : (waiting[1], waiting[0]);
 		Bubbles = all.Where(b => b.At.Y > Shooter.Y + 1).ToList();
 	}
+
+	Board(List<(string, Vector2)> bubbles, string current)
+	{
+		Bubbles = bubbles;
+		Current = current;
+	}
+
+	// The board once the shot has popped or stayed, with the next bubble to shoot.
+	public Board After(Shot shot) => new Board(shot.Popped.Count > 0
+		? Bubbles.Where(b => !shot.Popped.Contains(b.At) && !shot.Fallen.Contains(b.At)).ToList()
+		: Bubbles.Append((Current, shot.Landing)).ToList(), Next);
 
 	public sealed record Shot(Vector2 Aim, Vector2 Landing, List<Vector2> Popped, List<Vector2> Fallen)
 	{

@@ -77,7 +77,10 @@ public class BubbleTests
 		bool shotYet = false, popped = false, fell = false;
 		for (int turn = 0; turn < 40 && !fell; turn++)
 		{
-			var shot = new Board(screen, shotYet).Shots().OrderByDescending(s => s.Fallen.Count).ThenByDescending(s => s.Popped.Count).First();
+			// Falls now, else falls that the next bubble can make, else pops, else a miss kept high.
+			var board = new Board(screen, shotYet);
+			var shot = board.Shots().OrderByDescending(s => s.Fallen.Count).ThenByDescending(s => board.After(s).Shots().Select(n => n.Fallen.Count).DefaultIfEmpty().Max())
+				.ThenByDescending(s => s.Popped.Count).ThenByDescending(s => s.Landing.Y).First();
 			int score = int.Parse(screen["txtScore"]);
 			Screen during = Shoot(session, shot, 1);
 			if (shot.Fallen.Count > 0) Assert.Contains("Score: Combo x " + shot.Fallen.Count, during.Lines);

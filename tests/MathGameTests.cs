@@ -22,6 +22,23 @@ public class MathGameTests
 	}
 
 	[Fact]
+	public void EveryQuestionHasOneMissingPieceThatAnAnswerFitsAndNumbersGrow()
+	{
+		using var session = new Session("GameScene");
+		session.Do("wait 3");
+		var numbers = new List<int>();
+		for (int question = 0; question < 40; question++)
+		{
+			Screen screen = session.Show();
+			Assert.Single(new[] { "questionNumber1", "questionOperator", "questionNumber2", "questionResult" }, q => screen[q] == "?");
+			numbers.Add(new[] { "questionNumber1", "questionNumber2", "questionResult" }.Max(q => int.TryParse(screen[q], out int n) ? n : 0));
+			session.Do("click GameManager AnswerQuestion " + screen.RightAnswer(), "wait 0.5");
+		}
+		Assert.Equal("40", session.Show()["pointsText"]);
+		Assert.True(numbers.Skip(30).Max() > numbers.Take(5).Max());
+	}
+
+	[Fact]
 	public void RightAnswerScoresTheMeterWrongOneCostsAndAnEmptyMeterIsMissed()
 	{
 		using var session = new Session("GameScene");

@@ -104,4 +104,15 @@ public class MenuTests
 		}
 		Directory.Delete(folder, true);
 	}
+
+	[Fact]
+	public void GameOverOutsideAMatchKeepsTheHigherScoreAndReportsNothing()
+	{
+		using var session = new Session("GameOverScene", prefs: "Score=500\nTotalScore=20\n");
+		session.Do("wait 1");
+		Screen screen = session.Show();
+		Assert.Equal(("GameOverScene", "LOADING..."), (screen.Scene, screen["txtLoading"]));
+		Assert.DoesNotContain("Skillz", session.Quit());
+		Assert.Contains("Score=500\n", session.PrefsFile);
+	}
 }
