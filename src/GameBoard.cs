@@ -261,10 +261,10 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
 	public void OnPointerUp (PointerEventData eventData)
 	{
-		if (GameManager.GetInstance.bPause || !GameManager.GetInstance.bGameActive)
-			return;
 		imgTarget.enabled = false;
 		bTouched = false;
+		if (GameManager.GetInstance.bPause || !GameManager.GetInstance.bGameActive)
+			return;
 
 		if (!bCanTouch)
 			return;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using SkillzSDK;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 /// <summary>
 /// Applies Skillz match rules to Global before loading the game scene.
@@ -48,7 +49,7 @@ public class SkillzGameController : SkillzMatchDelegate
 		}
 		
 		if (matchInfo.GameParams.ContainsKey ("DecayRate")) {
-			Global.DecayRate = float.Parse (matchInfo.GameParams ["DecayRate"]);
+			Global.DecayRate = float.Parse (matchInfo.GameParams ["DecayRate"], CultureInfo.InvariantCulture);
 		}
 		
 		if (matchInfo.GameParams.ContainsKey ("NegativePoints")) {
@@ -56,7 +57,7 @@ public class SkillzGameController : SkillzMatchDelegate
 		}
 		
 		if (matchInfo.GameParams.ContainsKey ("MeterDrain")) {
-			Global.MeterDrain = float.Parse (matchInfo.GameParams ["MeterDrain"]);
+			Global.MeterDrain = float.Parse (matchInfo.GameParams ["MeterDrain"], CultureInfo.InvariantCulture);
 		}
         SceneManager.LoadScene("GameScene");
 	}

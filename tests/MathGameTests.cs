@@ -45,7 +45,8 @@ public class MathGameTests
 		session.Do("wait 3");
 		Screen screen = session.Show();
 		int meter = int.Parse(screen["txtMiniScore"]);
-		session.Do("click GameManager AnswerQuestion " + screen.RightAnswer(), "wait 0.3");
+		string answer = "click GameManager AnswerQuestion " + screen.RightAnswer();
+		session.Do(answer, "wait 0.15", answer, "wait 0.15");
 		Screen right = session.Show();
 		int total = int.Parse(right["txtTotalScore"]);
 		Assert.InRange(total, meter - 3, meter);
@@ -57,7 +58,7 @@ public class MathGameTests
 		Screen wrong = session.Show();
 		Assert.Equal((total - 25).ToString(), wrong["txtTotalScore"]);
 		Assert.Equal("-25", wrong["PopupScore"]);
-		Assert.InRange(int.Parse(wrong["txtMiniScore"]), 35, 50);
+		Assert.InRange(int.Parse(wrong["txtMiniScore"]), 60, 75);
 
 		Screen missed = wrong;
 		for (int i = 0; i < 30 && missed["AnswerResult"] != "MISSED"; i++)

@@ -46,13 +46,15 @@ public class MenuTests
 	[Fact]
 	public void PlayStartsAMatchWhoseRulesSetTheRound()
 	{
-		using var session = new Session("MainScene", rules: "TimeLimit=30\nAddition=0\nMultiple=1\nDivision=0\nSubtraction=0\nNegativePoints=5\n");
+		using var session = new Session("MainScene", rules: "TimeLimit=30\nAddition=0\nMultiple=1\nDivision=0\nSubtraction=0\nNegativePoints=5\nDecayRate=0.01\nMeterDrain=0.5\n", culture: "de_DE.UTF-8");
 		session.Do("click HomeManager OnClickMultiplayer", "wait 3.5");
 		Screen screen = session.Show();
 		Assert.Equal("GameScene", screen.Scene);
 		Assert.Equal("0:30", screen["txtGlobalTime"]);
-		session.Do("click GameManager AnswerQuestion " + screen.WrongAnswer(), "wait 0.2");
-		Assert.Equal("-5", session.Show()["txtTotalScore"]);
+		session.Do("click GameManager AnswerQuestion " + screen.WrongAnswer(), "wait 0.5");
+		Screen wrong = session.Show();
+		Assert.Equal("-5", wrong["txtTotalScore"]);
+		Assert.InRange(int.Parse(wrong["txtMiniScore"]), 25, 40);
 		string[] questions = session.Quit().Split('\n').Where(l => l.Contains("QUESTION:")).ToArray();
 		Assert.NotEmpty(questions);
 		Assert.All(questions, q => Assert.Contains("×", q));

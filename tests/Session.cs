@@ -11,7 +11,7 @@ public sealed class Session : IDisposable
 	public readonly string Folder;
 	readonly bool ownFolder;
 
-	public Session(string scene, string rules = null, string prefs = null, string folder = null)
+	public Session(string scene, string rules = null, string prefs = null, string folder = null, string culture = null)
 	{
 		ownFolder = folder == null;
 		Folder = folder ?? Directory.CreateTempSubdirectory("example").FullName;
@@ -19,6 +19,7 @@ public sealed class Session : IDisposable
 		info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
 		info.ArgumentList.Add(scene);
 		info.Environment["UNITY_PLAYERPREFS"] = Path.Combine(Folder, "prefs.txt");
+		if (culture != null) info.Environment["LC_ALL"] = culture;
 		if (prefs != null) File.WriteAllText(Path.Combine(Folder, "prefs.txt"), prefs);
 		if (rules != null)
 		{

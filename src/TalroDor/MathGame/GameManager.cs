@@ -828,10 +828,12 @@ namespace TalroDor.MathGame
         bool clickedAnswer = false;
         bool clickedCorrectAnswer = false;
         bool clickedWrongAnswer = false;
+        // Set by a right answer until GoodAnswerAnim has asked the next question.
+        bool waitingNextQuestion = false;
 
         public void AnswerQuestion(int whichAnswer)
         {
-            if (clickedAnswer) return;
+            if (clickedAnswer || waitingNextQuestion) return;
             clickedAnswer = true;
 
             // Identify the index of the button pushed - ASSUMPTION: 0==Answer1
@@ -866,7 +868,7 @@ namespace TalroDor.MathGame
                     { "difficulty", e.Difficulty },
                     { "wrongGuesses", NumWrongGuesses },
                         });
-                _score++; clickedCorrectAnswer = true; clickedWrongAnswer = false;
+                _score++; clickedCorrectAnswer = true; clickedWrongAnswer = false; waitingNextQuestion = true;
 
                 pointsText.text = _score.ToString(); StartCoroutine(GoodAnswerAnim());
                 //Show the animation of good answer and launch a new turn
@@ -885,7 +887,6 @@ namespace TalroDor.MathGame
             { // CASE B : WRONG ANSWER
                 //Responses
                 NumWrongGuesses++; clickedCorrectAnswer = false; clickedWrongAnswer = true;
-                slider.value -= 0.25f;
                 PlaySoundFalse();
                 AnimColorBACKGROUND_BACK(false);
 
@@ -979,6 +980,7 @@ namespace TalroDor.MathGame
 
             //launch a new turn		
             ChooseOperator();
+            waitingNextQuestion = false;
         }
 
         public void AnimColorBACKGROUND_BACK(bool isGoodAnswer)
