@@ -172,8 +172,6 @@ public static class Scenes
 
 	static void Bubbles()
 	{
-		Screen.width = 640;
-		Screen.height = 1136;
 		GameObject cameraObject = Obj("MainCamera");
 		cameraObject.tag = "MainCamera";
 		Camera camera = cameraObject.AddComponent<Camera>();

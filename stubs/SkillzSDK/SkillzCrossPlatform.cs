@@ -54,9 +54,7 @@ public static class SkillzCrossPlatform
 
 	public static class Random
 	{
-		static System.Random random = new System.Random();
-
-		public static int Range(int min, int max) { return random.Next(min, max); }
+		public static int Range(int min, int max) { return UnityEngine.Random.Range(min, max); }
 	}
 }
 
