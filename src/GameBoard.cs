@@ -184,7 +184,7 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	}
 
 	public void AddScore(Vector2 pos, int amount, int colorindex, bool combo = false, bool comboscore = false) {
-		Score tscore = Instantiate (GameManager.GetInstance.prefabTxtScore) as Score;
+		Score tscore = Instantiate (GameManager.GetInstance.prefabTxtScore);
 		tscore.Create (pos, amount, colorBubble [colorindex], combo, comboscore);
 	}
 
@@ -314,7 +314,7 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	/// becomes half of sizeDelta.
 	/// </summary>
 	public Vector3 ConvertToCanvas(Vector3 pos) {
-		Vector2 ViewportPosition = (Vector2)Camera.main.WorldToViewportPoint (pos);
+		Vector2 ViewportPosition = Camera.main.WorldToViewportPoint (pos);
 		return new Vector3 (
 			ViewportPosition.x * rcTrCanvas.sizeDelta.x - rcTrCanvas.sizeDelta.x * 0.5f,
 			ViewportPosition.y * rcTrCanvas.sizeDelta.y - rcTrCanvas.sizeDelta.y * 0.5f,
@@ -468,7 +468,7 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 			
 			GameManager.soundManager.PlaySfx (SfxIndex.SFX_POP);
 			ScoreBubble scbbl = scoreBubble [0];
-			PopAnim popanim = Instantiate (prefabPopAnim) as PopAnim;
+			PopAnim popanim = Instantiate (prefabPopAnim);
 			popanim.Create (scbbl.bubble.transform.position);
 			AddScore (scbbl.bubble.transform.position, scbbl.score, scbbl.bubble.iColor);
 			scbbl.bubble.Remove ();

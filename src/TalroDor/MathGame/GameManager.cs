@@ -243,7 +243,7 @@ namespace TalroDor.MathGame
 
         public int randomInRange(int min, int max)
         {
-            return SkillzCrossPlatform.Random.Range((int)min, (int)(max + 1));
+            return SkillzCrossPlatform.Random.Range(min, max + 1);
         }
 
         public static GameManager Instance;
@@ -267,7 +267,7 @@ namespace TalroDor.MathGame
 
         void DrawGameTimer()
         {
-            int iSecond = Global.TimeLimit - (int)(GameTime);
+            int iSecond = Global.TimeLimit - (int)GameTime;
             int iMin = iSecond / 60;
             iSecond = iSecond % 60;
 
@@ -504,7 +504,7 @@ namespace TalroDor.MathGame
             NowScore.transform.parent.gameObject.SetActive(true);
             PlaySoundCount();
             int st = 0;
-            int dt = Math.Max(1, (int)(s / 30));
+            int dt = Math.Max(1, s / 30);
             for (int i = 0; st < s; i++)
             {
                 NowScore.text = st.ToString();
@@ -543,7 +543,7 @@ namespace TalroDor.MathGame
             {
                 Global.GetInstance().iScore = TotalScore;
             }
-            int iscore = (int)Global.GetInstance().iScore;
+            int iscore = Global.GetInstance().iScore;
 
             BestAllTime.transform.parent.gameObject.SetActive(true);
             st = 0;
@@ -610,9 +610,9 @@ namespace TalroDor.MathGame
             // Probability Difficulty Scaling
             // (Start) Difficulty Scaling/Progression Variables 
             // Create a progress variable (0.0-1.0) to describe approximately how far along the time limit we are. Then we can use it to determine both probability distribution and other ranges altogether.
-            int lastQuestion = (int)Math.Ceiling((float)(timeLimit / 1f));
+            int lastQuestion = (int)Math.Ceiling(timeLimit / 1f);
             int currentQuestion = Math.Min(questionNumber, lastQuestion);
-            double progress = (double)currentQuestion / (double)lastQuestion;
+            double progress = (double)currentQuestion / lastQuestion;
             int step = (int)(progress * (probabilityOfAdditionProblem.Length - 1));  // Index into the probability arrays.
             // (End) Difficulty Scaling/Progression Variables 
 
@@ -672,8 +672,8 @@ namespace TalroDor.MathGame
 
             Debug.Log("Possible Ranges: " + "(" + currentXLowerBound + "→" + currentXUpperBound + ") (" + currentYLowerBound + "→" + currentYUpperBound + ")");
 
-            rtn.x = minX + randomInRange((int)currentXLowerBound, (int)currentXUpperBound);
-            rtn.y = minY + randomInRange((int)currentYLowerBound, (int)currentYUpperBound);
+            rtn.x = minX + randomInRange(currentXLowerBound, currentXUpperBound);
+            rtn.y = minY + randomInRange(currentYLowerBound, currentYUpperBound);
             switch (rtn.OpName)//{'add','sub','mul','div'}
             {
                 case "add":
@@ -968,7 +968,7 @@ namespace TalroDor.MathGame
             //move the pieces of text that construct the question		
             QUESTIONS_GO.GetComponent<Animator>().Play("AnimQuestionChange");
             //launch success particle effect
-            GameObject goParticle = (GameObject)Instantiate(particleSuccessPrefab.gameObject);
+            GameObject goParticle = Instantiate(particleSuccessPrefab.gameObject);
             Transform tParticle = goParticle.transform;
             tParticle.position = new Vector3(point.transform.position.x, point.transform.position.y, point.transform.position.z + 2f);
             tParticle.rotation = Quaternion.identity;
