@@ -63,7 +63,7 @@ public class Bubble : MonoBehaviour
 	public static int BubbleColorCnt()
 	{
 		int cnt = 0;
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Global.BUBBLE_CNT; i++)
 		{
 			if (COLOR_BUBBLE_CNT[i] > 0)
 			{

@@ -221,10 +221,9 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
 		tvec.Normalize ();
 
-		// -57.29578 converts radians to degrees; the minus turns the arrow the way Unity's z
-		// rotation goes. y is never negative here, but a y of exactly 0 gives an infinite ratio
-		// and a ±90 degree angle.
-		float angle = -57.29578f * Mathf.Atan (tvec.x / tvec.y);
+		// The minus turns the arrow the way Unity's z rotation goes. y is never negative here, but
+		// a y of exactly 0 gives an infinite ratio and a ±90 degree angle.
+		float angle = -Mathf.Rad2Deg * Mathf.Atan (tvec.x / tvec.y);
 		trArrow.localEulerAngles = new Vector3 (0, 0, angle);
 
 		return tvec;

@@ -78,6 +78,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Rad2Deg = 57.29578f;
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static float Atan(float f) { return (float)Math.Atan(f); }

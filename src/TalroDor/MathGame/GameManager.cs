@@ -752,7 +752,7 @@ namespace TalroDor.MathGame
             // If the missing piece isn't the operator, shuffle the answers.
             if (rtn.missingPiece != 1)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < AVAILABLE_ANSWERS; i++)
                 {
                     int index = randomInRange(0, 3);
                     string swap = rtn.answers[index];
