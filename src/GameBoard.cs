@@ -139,7 +139,7 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	/// Resets the per-colour counts before filling an 8 by 11 board, since CreateColorID and
 	/// BubbleColorCnt depend on them.
 	/// </summary>
-	public void ShopTip() {
+	public void ShowTip() {
 		for (int i=0; i<Global.BUBBLE_CNT; i++) {
 			Bubble.COLOR_BUBBLE_CNT [i] = 0;
 		}

@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour
 		
 		string text = string.Empty;
 		if (symbol == TIME_3_MINUTES) {
-			GameBoard.GetInstance.ShopTip();
+			GameBoard.GetInstance.ShowTip();
 			text = "3 MINUTES LEFT";
 		}
 		if (symbol == TIME_2_MINUTES)	text = "2 MINUTES LEFT";

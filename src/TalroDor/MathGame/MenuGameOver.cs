@@ -23,10 +23,8 @@ namespace TalroDor.MathGame
             bestScore.text = ScoreManager.GetBestScore().ToString();
 
 
-            // The returned flag only toggles the new-best label; no continue option is offered
-            // here.
-            bool continueIsAvailable = ScoreManager.GetLastScoreIsBest();
-            if (continueIsAvailable)
+            bool lastScoreIsBest = ScoreManager.GetLastScoreIsBest();
+            if (lastScoreIsBest)
             {
                 newBestScoreLabel.SetActive(true);
             }
