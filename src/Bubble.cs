@@ -413,8 +413,7 @@ public class Bubble : MonoBehaviour
 				// Any other collider is treated as a wall: the direction is mirrored about the
 				// contact normal and the velocity is reset so the speed after bouncing equals the
 				// first shot's.
-				Vector3 speed = direct;
-				speed = speed.normalized;
+				Vector3 speed = direct.normalized;
 				Vector3 normal = collision.contacts[0].normal;
 				Vector3 reflect = Vector3.Reflect(speed, normal);
 

@@ -278,9 +278,8 @@ public class GameBoard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 		// follow.
 		bCanTouch = false;
 		currentBubble.UpdateMode (BubbleMode.SHOOTING);
-		Bubble bbl = currentBubble;
 		vArrowDirection.z = 0.0f;
-		bbl.Shoot (vArrowDirection);
+		currentBubble.Shoot (vArrowDirection);
 	}
 		
 	IEnumerator NextToCurrent() {

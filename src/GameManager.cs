@@ -131,7 +131,7 @@ public class GameManager : MonoBehaviour
 	public void UpdateTime(int time) {
 		int min 	= time/60;
 		int sec 	= time%60;
-		txtTime.text = (min>0?min.ToString():string.Empty) + ":" + (time%60).ToString("00");
+		txtTime.text = (min>0?min.ToString():string.Empty) + ":" + sec.ToString("00");
 
 		if (time == 120) {
 			soundManager.PlaySfx(SfxIndex.SFX_TICK_CLOCK);

@@ -27,8 +27,7 @@ public class SkillzGameController : SkillzMatchDelegate
 
         // TimeLimit and the four operator keys must be present; a missing key or a non-numeric
         // limit throws before the scene loads.
-        string temp = matchInfo.GameParams["TimeLimit"];
-        Global.TimeLimit = int.Parse(temp);
+        Global.TimeLimit = int.Parse(matchInfo.GameParams["TimeLimit"]);
 		
 		string add = matchInfo.GameParams ["Addition"];
 		// Only the exact string "1" enables an operator; any other value disables it.
