@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 /// Splash screen that moves to the main menu after three seconds.
 /// </summary>
 public class SplashCS : MonoBehaviour {
-    public static float MIN_SCALE1 = 0.8f;
+    public static float MIN_SCALE = 0.8f;
     
     public Text btnPlay;
 
@@ -26,7 +26,7 @@ public class SplashCS : MonoBehaviour {
     // Update is called once per frame
     void Update () {
         // Same 0.8–0.9 pulse as the home Play button.
-        float newScale = MIN_SCALE1 + Mathf.PingPong(Time.time*0.2f, 0.1f);
+        float newScale = MIN_SCALE + Mathf.PingPong(Time.time*0.2f, 0.1f);
         btnPlay.transform.localScale = new Vector3(newScale, newScale, newScale);
     }
 }
